@@ -14,14 +14,14 @@ namespace repackage.Tests {
 		[Fact]
 		public void MovesJavaFilesIntoPackageAndWritesPackageLine() {
 			Directory.CreateDirectory(mDir);
-			File.WriteAllLines(Path.Combine(mDir, "A.java"), new[] { "import x;", "", "class A {}" });
+			File.WriteAllLines(Path.Combine(mDir, "A.java"), new[] { "import x; // café", "", "class A {}" });
 			File.WriteAllText(Path.Combine(mDir, "B.java"), "class B {}\n");
 			File.WriteAllText(Path.Combine(mDir, "notes.txt"), "keep\n");
 
 			Assert.Equal(0, Start(mDir, "com.example.app"));
 
 			string pkg = Path.Combine(mDir, "com", "example", "app");
-			Assert.Equal(new[] { "package com.example.app;", "import x;", "", "class A {}" }, File.ReadAllLines(Path.Combine(pkg, "A.java")));
+			Assert.Equal(new[] { "package com.example.app;", "import x; // café", "", "class A {}" }, File.ReadAllLines(Path.Combine(pkg, "A.java")));
 			Assert.Equal(new[] { "package com.example.app;", "class B {}" }, File.ReadAllLines(Path.Combine(pkg, "B.java")));
 			Assert.Empty(Directory.GetFiles(mDir, "*.java"));
 			Assert.Equal("keep\n", File.ReadAllText(Path.Combine(mDir, "notes.txt")));

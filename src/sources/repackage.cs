@@ -70,13 +70,13 @@ namespace repackage {
 
 		private bool RewriteFile(string fileName) {
 			try {
-				string[] lines = File.ReadAllLines(fileName, Encoding.ASCII);
+				string[] lines = File.ReadAllLines(fileName);
 				List<string> newLines = new List<string>();
 				newLines.Add(string.Format("{0};", mPackage));
 				foreach (string line in lines) {
 					newLines.Add(line);
 				}
-				File.WriteAllLines(fileName, newLines.ToArray(), Encoding.ASCII);
+				File.WriteAllLines(fileName, newLines.ToArray());
 			} catch {
 				Console.WriteLine("Could not rewrite {0}", fileName);
 				return false;
