@@ -95,9 +95,7 @@ namespace repackage {
 			}
 
 			CoreApp app = new CoreApp(args);
-			int result = app.Run();
-
-			return result;
+			return app.Run();
 		}
 	}
 }
